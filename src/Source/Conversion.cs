@@ -307,7 +307,7 @@ namespace ShortBus
                     output[y] = (data & (ushort)(Math.Pow(2, y))) == (ushort)(Math.Pow(2, y));
                 }
 
-                if (!byteswap & orderswap)
+                if (byteswap & orderswap)
                 {
                     output[15 - y] = (data & (ushort)(Math.Pow(2, y))) == (ushort)(Math.Pow(2, y));
                 }
@@ -320,7 +320,7 @@ namespace ShortBus
                     output[x + 8] = (data & (ushort)(Math.Pow(2, x))) == (ushort)(Math.Pow(2, x));
                 }
 
-                if (byteswap & orderswap)
+                if (!byteswap & orderswap)
                 {
                     output[7 - x] = (data & (ushort)(Math.Pow(2, x))) == (ushort)(Math.Pow(2, x));
                 }
@@ -333,7 +333,7 @@ namespace ShortBus
                     output[z - 8] = (data & (ushort)(Math.Pow(2, z))) == (ushort)(Math.Pow(2, z));
                 }
 
-                if (byteswap & orderswap)
+                if (!byteswap & orderswap)
                 {
                     output[z + (7 - (z - 8) * 2)] = (data & (ushort)(Math.Pow(2, z))) == (ushort)(Math.Pow(2, z));
                 }

@@ -83,6 +83,8 @@ namespace ShortBus.Tests
         [Theory]
         [InlineData(false, false, 0xDCD2)]
         [InlineData(true, false, 0xD2DC)]
+        [InlineData(false, true, 0x3B4B)]
+        [InlineData(true, true, 0x4B3B)]
         public void BitUnpackUnpacksOneRegisterIntoSixteenBools(bool byteswap, bool orderswap, int data)
         {
             Assert.Equal(bits, Conversion.BitUnpack((ushort)data, byteswap, orderswap));
