@@ -348,7 +348,7 @@ namespace ShortBus
 
             for (int t = 0; t <= (length - 1); t++)
             {
-                outvalues[t] = Convert.ToBoolean(data[t] > 0 ? 1 : 0);
+                outvalues[t] = data[t] > 0;
             }
 
             return outvalues;
